@@ -47,7 +47,7 @@ namespace WPFExcelReport.Tests
             {
                 DataSet dsResult = TestDatabase.NewData(TestDatabase.Connection.Replace("Database=intex", "Database=nosuchdb")).LoadData();
 
-                Assert.Equal(0, dsResult.Tables.Count);
+                Assert.Empty(dsResult.Tables);
                 Assert.Contains("nosuchdb", log.ToString());
             }
             finally
