@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.OracleClient;
 using System.IO;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -16,11 +15,8 @@ namespace WPFExcelReport.Tests
         static HSSFWorkbook Print(string strCompany)
         {
             TestDatabase.Fill();
-            // The dictionary as App.Main fills it and AB55PR.SetUp adds to it.
+            // The keys that AB55PRReport reads, as App.Main and AB55PR.SetUp set them.
             Dictionary<string, object> dicParamater = new Dictionary<string, object>();
-            dicParamater["OracleDB"] = new OracleConnection();
-            dicParamater["proxy"] = new IntexReptServBLClient(TestDatabase.Connection);
-            dicParamater["dsParamaters"] = new DataSet();
             dicParamater["Company"] = strCompany;
             dicParamater["ExcelFile"] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Report", "AB55PR.xls");
             dicParamater["DocType"] = "PBORDER";
