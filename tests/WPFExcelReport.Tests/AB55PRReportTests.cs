@@ -46,7 +46,7 @@ namespace WPFExcelReport.Tests
         }
 
         [Fact]
-        public void PrintWritesTheOrderIntoTheTemplate()
+        public void PrintWritesTheOrderIntoTheTemplateAndHidesEmptyRowsForZenvarel()
         {
             HSSFWorkbook book = Print("ZENVAREL");
 
@@ -68,17 +68,18 @@ namespace WPFExcelReport.Tests
             Assert.Equal("52.5", Cell(book, "PMTR001").StringCellValue);
             Assert.Equal("48", Cell(book, "PMTR002").StringCellValue);
             Assert.Equal("", Cell(book, "PIECE03").StringCellValue);
+            // For ZENVAREL the empty piece rows are hidden.
+            Assert.False(Cell(book, "PIECE02").Row.ZeroHeight);
+            Assert.True(Cell(book, "PIECE03").Row.ZeroHeight);
         }
 
-        [Theory]
-        [InlineData("ZENVAREL", true)]
-        [InlineData("OTHER", false)]
-        public void EmptyPieceRowsAreHiddenOnlyForZenvarel(string strCompany, bool blHidden)
+        [Fact]
+        public void EmptyPieceRowsStayVisibleForOtherCompanies()
         {
-            HSSFWorkbook book = Print(strCompany);
+            HSSFWorkbook book = Print("OTHER");
 
             Assert.False(Cell(book, "PIECE02").Row.ZeroHeight);
-            Assert.Equal(blHidden, Cell(book, "PIECE03").Row.ZeroHeight);
+            Assert.False(Cell(book, "PIECE03").Row.ZeroHeight);
         }
     }
 }
