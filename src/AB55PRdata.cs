@@ -324,9 +324,8 @@ namespace WPFExcelReport
                     //--------
                     foreach (DataRow dw in dsResult.Tables["MACHINE"].Rows)
                     {
-                        // Machine codes are joined with no separator, so several machines run
-                        // together into one string.
-                        strMachine = strMachine + dw["MACHINE"].ToString();                       
+                        // Machine codes are separated by ";", e.g. "WM-5-1;WM-6-1".
+                        strMachine = strMachine + (strMachine == "" ? "" : ";") + dw["MACHINE"].ToString();                       
                     }
                     //-------
                     dwABPOS["MACHINE"] = strMachine;                  
