@@ -154,10 +154,9 @@ namespace WPFExcelReport
                 foreach (DataRow dw in dtSource.Rows)
                 {
                     iRow = iRow + 1;
-                    // Piece cells use a two-digit suffix (PIECE01) and metre cells a three-digit
-                    // one (PMTR001). Right keeps the last digits, so from the 100th row on PIECE
-                    // wraps back to "00" and overwrites earlier cells.
-                    strSeqNo = Right("00" +iRow.ToString(), 2);
+                    // Piece cells use at least a two-digit suffix (PIECE01, PIECE100) and metre
+                    // cells a three-digit one (PMTR001).
+                    strSeqNo = iRow.ToString("00");
                     strSeqNo3 = Right("000" + iRow.ToString(), 3);
 
                     CellName = strPIECE + strSeqNo;
