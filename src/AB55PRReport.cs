@@ -182,6 +182,8 @@ namespace WPFExcelReport
 
             var dwABPOS = from dw in dsSource.Tables["ABPOS"].AsEnumerable()
                              select dw;
+            try
+            {
                 // que, strValue and strFileName are declared here; only strValue and strFileName
                 // are used below.
                 Queue que = new Queue();
@@ -223,17 +225,29 @@ namespace WPFExcelReport
                     break;
                 } 
 
-            if (exAgent != null)
-            {
-                // Only for this company are template rows with no data hidden.
-                if (strCompany == "ZENVAREL") //取消未清除的单元格
+                if (exAgent != null)
                 {
-                    HideNullRow();
-                }
-                else{}
+                    // Only for this company are template rows with no data hidden.
+                    if (strCompany == "ZENVAREL") //取消未清除的单元格
+                    {
+                        HideNullRow();
+                    }
+                    else{}
 
-                exAgent.Save(""); //默认保存档名
-                exAgent.Close();
+                    exAgent.Save(""); //默认保存档名
+                }
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
+            finally
+            {
+                // The workbook is closed even when opening, filling or saving failed.
+                if (exAgent != null)
+                {
+                    exAgent.Close();
+                }
             }
         }
     }

@@ -55,7 +55,7 @@ namespace WPFExcelReport
 
         public void Close()
         {
-            Workbook.Close();
+            Workbook?.Close();
             Workbook = null;
             Sheet = null;
         }
