@@ -17,9 +17,9 @@ namespace WPFExcelReport
 
         Dictionary<string, object> dicParamater;
         public DataSet dsResult;  //用于承接查询后得到的数据结果
-        string ABPAUFFKRS;
-        string ABPAUFFLFD;
-        string ABPAUFFPOS;
+        string ABPAUFKRS;
+        string ABPAUFLFD;
+        string ABPAUFPOS;
         string DocType;
         string strCompany;
         string strExcelFile;
@@ -34,9 +34,9 @@ namespace WPFExcelReport
         {
             // These keys must be in the dictionary before the report is built; a missing key
             // throws KeyNotFoundException.
-            ABPAUFFKRS = dicParamater["ABPAUFKRS"].ToString().Trim();
-            ABPAUFFLFD = dicParamater["ABPAUFLFD"].ToString().Trim();
-            ABPAUFFPOS = dicParamater["ABPAUFPOS"].ToString().Trim();
+            ABPAUFKRS = dicParamater["ABPAUFKRS"].ToString().Trim();
+            ABPAUFLFD = dicParamater["ABPAUFLFD"].ToString().Trim();
+            ABPAUFPOS = dicParamater["ABPAUFPOS"].ToString().Trim();
             DocType = dicParamater["DocType"].ToString().Trim();
             strCompany = dicParamater["Company"].ToString().Trim();
             strExcelFile = dicParamater["ExcelFile"].ToString().Trim();
@@ -203,8 +203,8 @@ namespace WPFExcelReport
                        exAgent.Company = strCompany;
                        exAgent.strExcelFile = strExcelFile;
                        //---------
-                       strExcelFilePath = "C:\\intex.w\\Report\\" +ABPAUFFKRS+ABPAUFFLFD+ABPAUFFPOS+".xls"; 
-                       strFileName = ABPAUFFKRS+"_"+ABPAUFFLFD+"_"+ABPAUFFPOS;
+                       strExcelFilePath = "C:\\intex.w\\Report\\" +ABPAUFKRS+ABPAUFLFD+ABPAUFPOS+".xls"; 
+                       strFileName = ABPAUFKRS+"_"+ABPAUFLFD+"_"+ABPAUFPOS;
                        exAgent.CreateNewSheet(strExcelFilePath, strSheetName, strFileName);
                        //-----
 
