@@ -271,7 +271,7 @@ namespace WPFExcelReport
 
                 if (dsResult.Tables.Count > 0)
                 {
-                    dsResult.Tables[0].TableName = "BEAM";
+                    dsResult.Tables[0].TableName = dstName;
                     //-------
                     string strWarpNo = "";
                     // Beam numbers and batches are each followed by ";", e.g. "A 12;A 13;". The
@@ -280,7 +280,7 @@ namespace WPFExcelReport
                     double dMtr = 0;
                     string strBatch = "";
                     //--------
-                    foreach (DataRow dw in dsResult.Tables["BEAM"].Rows)
+                    foreach (DataRow dw in dsResult.Tables[dstName].Rows)
                     {
                         strWarpNo = strWarpNo + dw["BEAMNO"].ToString()+";";
                         dMtr = dMtr + Convert.ToDouble(dw["MTR"].ToString());
@@ -318,11 +318,11 @@ namespace WPFExcelReport
                 dsResult = Connect2Proxy(orlReadCommand);
                 if (dsResult.Tables.Count > 0)
                 {
-                    dsResult.Tables[0].TableName = "MACHINE";
+                    dsResult.Tables[0].TableName = dstName;
                     //-------
                     string strMachine = "";
                     //--------
-                    foreach (DataRow dw in dsResult.Tables["MACHINE"].Rows)
+                    foreach (DataRow dw in dsResult.Tables[dstName].Rows)
                     {
                         // Machine codes are separated by ";", e.g. "WM-5-1;WM-6-1".
                         strMachine = strMachine + (strMachine == "" ? "" : ";") + dw["MACHINE"].ToString();                       
