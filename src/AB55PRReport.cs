@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Data.OracleClient;
 using System.Collections.Generic;
-using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using ReflectionStudio.Core.Events;
@@ -46,9 +45,6 @@ namespace WPFExcelReport
         {
             try
             {
-                Queue que = new Queue();
-                que.Clear();
-                
                 //--------
                 foreach (DataRow dw in dtSource.Rows)
                 {
@@ -142,9 +138,6 @@ namespace WPFExcelReport
         {
             try
             {
-                Queue que = new Queue();
-                que.Clear();
-                
                 string strPIECE = "PIECE";   //组件定义要与Excel单元格定义统一
                 string strPMTR = "PMTR";
                 int iRow = 0;
@@ -184,9 +177,6 @@ namespace WPFExcelReport
                              select dw;
             try
             {
-                // que, strValue and strFileName are declared here; only strValue and strFileName
-                // are used below.
-                Queue que = new Queue();
                 string strValue = "";
                 string strExcelFilePath = "";
                 string strFileName = "";
