@@ -71,11 +71,9 @@ namespace WPFExcelReport
             {
                 InitDataBinding();
 
-                DataSet dsTmp = new DataSet();
                 // If LoadData fails it logs the error and returns an empty DataSet, so the grid
                 // simply shows no rows.
-                dsTmp = m_Data.LoadData();
-                setUI.Merge(dsTmp);
+                setUI.Merge(m_Data.LoadData());
 
                 DataContext = setUI;
             }
@@ -114,10 +112,6 @@ namespace WPFExcelReport
         {
             // Print does nothing until a row has been selected.
             if (dwABPOS == null) { return; }
-            //--------------------------------------------------
-            DataRow newTable = dwABPOS.Table.Clone().Rows.Add();    //返回DataRow
-            newTable.ItemArray = dwABPOS.ItemArray;                 //克隆出附本
-            //--------------------------------------------------
             //-------
             //-----转移资料到报表------
             //-------
