@@ -65,19 +65,17 @@ namespace WPFExcelReport
                 {
                     DataTable dtTmp = dsResultTmp.Tables[0];
                     dtTmp.TableName = "ABPOS";                    
-                    String strVarNameTemp1;                                       
                     byte[] copy;
                     string gb2312Text;
 
                     foreach(DataRow dw in dtTmp.Rows){
                         //--------------LSNAME1转换单独处理-------------------
-                       strVarNameTemp1 = "LSNAME1";
                        // LSNAME1 arrives as GB2312 bytes read as ISO-8859-1 characters. Turning
                        // the text back into those raw bytes and decoding them as GB2312 restores
                        // the Chinese name, because ISO-8859-1 maps each byte to exactly one char.
-                       copy =System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dw[strVarNameTemp1].ToString().Trim());                      
+                       copy =System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dw["LSNAME1"].ToString().Trim());                      
                        gb2312Text= System.Text.Encoding.GetEncoding("gb2312").GetString(copy);
-                      dw[strVarNameTemp1] =gb2312Text;
+                      dw["LSNAME1"] =gb2312Text;
                       //-------------------------------------------
                     }
                 }
