@@ -42,9 +42,6 @@ namespace WPFExcelReport
             dicParamater["DocType"] = "PBORDER";
             base.SetUp(dicParamater);
 
-            // InitializeComponent runs a second time here, after the constructor already ran it.
-            InitializeComponent();
-
             this.dicParamater = dicParamater;
             OracleDB = (OracleConnection)dicParamater["OracleDB"];
             dsParamaters = (DataSet)dicParamater["dsParamaters"];
