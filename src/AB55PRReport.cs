@@ -209,7 +209,7 @@ namespace WPFExcelReport
                        exAgent.SetCellValue(CellName, strValue, true);
                        
                        FillInOrderPos(dsSource.Tables["ABPOS"]);
-                       // If the template has no WBBST table, the null table causes an exception
+                       // If dsSource has no WBBST table, the null table causes an exception
                        // inside FillInWBBST, which is caught and logged; the sheet is still saved.
                        FillInWBBST(dsSource.Tables["WBBST"]);
                     break;
